@@ -71,7 +71,7 @@ namespace EvidencePrace
         }
 
         /// <summary>
-        /// Reads CYBEREL.config from the folder of the running assembly. The stream is never
+        /// Reads BHIT.config from the folder of the running assembly. The stream is never
         /// closed, and a missing file or bad XML throws.
         /// </summary>
         private static ConfigInfo Load()
