@@ -27,8 +27,7 @@ namespace EvidencePrace
             if(sConn == null || sConn.State == ConnectionState.Closed)
             {
                 ConfigInfo _configInfo = ConfigInfo.GetInstatnce();
-                // This local cs hides the static field, so Test never sees the string built here.
-                string cs = "Data Source=" + _configInfo.Server + ";Initial Catalog=" + _configInfo.ConfigDatabase + ";User ID=" + _configInfo.User + ";Password=" + _configInfo.Password + ";";
+                cs = "Data Source=" + _configInfo.Server + ";Initial Catalog=" + _configInfo.ConfigDatabase + ";User ID=" + _configInfo.User + ";Password=" + _configInfo.Password + ";";
                 sConn = new SqlConnection(cs);
                 sConn.Open();
             }
