@@ -215,12 +215,12 @@ namespace EvidencePrace
 			if ( empDataGrid.CurrentRowIndex < 0 || // 0 Index based
 				empDataGrid.CurrentRowIndex >= _emp.Rows.Count ) return;
 
-			DialogResult	btnPressed = MessageBox.Show("Chcete opravdu odstranit zaměstnance "+_emp.Rows[empDataGrid.CurrentRowIndex]["vZkratka"].ToString()+"?", "Dotaz", 
+			DialogResult	btnPressed = MessageBox.Show("Chcete opravdu odstranit zaměstnance "+_emp.DefaultView[empDataGrid.CurrentRowIndex].Row["vZkratka"].ToString()+"?", "Dotaz", 
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question, 
 				MessageBoxDefaultButton.Button1);
 			if (btnPressed == DialogResult.Yes)
 			{
-				_emp.Rows.Remove(_emp.Rows[empDataGrid.CurrentRowIndex]);
+				_emp.Rows.Remove(_emp.DefaultView[empDataGrid.CurrentRowIndex].Row);
 			}
 
 		}
