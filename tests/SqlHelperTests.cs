@@ -17,6 +17,7 @@ namespace EvidencePrace.Tests
 				DataTable shown = null;
 				Ui.InList(main, f => shown = Ui.Shown(f));
 				main.Close();
+				Assert.Equal(ConnectionState.Closed, SqlHelper.sConn.State);
 				Assert.Equal(new object[] { 1, "NOV", "Jan Novák", "1001" }, shown.Rows[0].ItemArray);
 				Assert.Equal(3, shown.Rows.Count);
 			}
