@@ -71,16 +71,18 @@ namespace EvidencePrace
         }
 
         /// <summary>
-        /// Reads BHIT.config from the folder of the running assembly. The stream is never
-        /// closed, and a missing file or bad XML throws.
+        /// Reads BHIT.config from the folder of the running assembly and closes the stream; a
+        /// missing file or bad XML throws.
         /// </summary>
         private static ConfigInfo Load()
         {
             string path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             // FileMode.Open requires the file to exist already.
-            Stream stream = new FileStream(path + @"\BHIT.config", FileMode.Open);
-            XmlSerializer serializer = new XmlSerializer(typeof(ConfigInfo));
-            return (ConfigInfo)serializer.Deserialize(stream);
+            using (Stream stream = new FileStream(path + @"\BHIT.config", FileMode.Open))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(ConfigInfo));
+                return (ConfigInfo)serializer.Deserialize(stream);
+            }
         }
 
         /// <summary>
@@ -93,8 +95,10 @@ namespace EvidencePrace
             {
                 //Při konstrukci načtu zda neexistuje soubor XML s uloženou konfigurací
                 _configInfo = new ConfigInfo();
-                // Load replaces the default instance, so the empty defaults never stay in use.
-                _configInfo = Load();
+                // Load replaces the default instance; when it throws, the default is dropped, so the
+                // empty defaults never stay in use and the next call loads again.
+                try { _configInfo = Load(); }
+                catch { _configInfo = null; throw; }
             }
             return _configInfo;
         }

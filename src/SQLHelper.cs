@@ -100,7 +100,7 @@ namespace EvidencePrace
 
         public static void insertQuery(string query)
         {
-            if (sConn == null)
+            if (sConn == null || sConn.State == ConnectionState.Closed)
             {
                 Connect();
             }
