@@ -278,7 +278,7 @@ namespace EvidencePrace
 		{
 			switch(e.KeyValue)
 			{
-				case 119:	// F8
+				case (int)Keys.F8:
 				{
 					// Barcode
 					string code;
@@ -289,8 +289,8 @@ namespace EvidencePrace
 					} //if (_scanner.StartScan(out code))
 
 					break;
-				}//case 119:	// F8
-				case 118:	// F7
+				}//case (int)Keys.F8:
+				case (int)Keys.F7:
 				{
 					// Remove Employee
 
@@ -298,7 +298,7 @@ namespace EvidencePrace
 
 					break;
 				}
-				case 117:	// F6
+				case (int)Keys.F6:
 				{
 					// Escape
 					this.Close();
