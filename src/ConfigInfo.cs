@@ -89,7 +89,7 @@ namespace EvidencePrace
         /// Loads the configuration the first time it is called and caches it. Later changes to the
         /// file are not seen until the program restarts.
         /// </summary>
-        public static ConfigInfo GetInstatnce()
+        public static ConfigInfo GetInstance()
         {
             if (_configInfo == null)
             {

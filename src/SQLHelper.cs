@@ -26,7 +26,7 @@ namespace EvidencePrace
         {
             if(sConn == null || sConn.State == ConnectionState.Closed)
             {
-                ConfigInfo _configInfo = ConfigInfo.GetInstatnce();
+                ConfigInfo _configInfo = ConfigInfo.GetInstance();
                 cs = "Data Source=" + _configInfo.Server + ";Initial Catalog=" + _configInfo.ConfigDatabase + ";User ID=" + _configInfo.User + ";Password=" + _configInfo.Password + ";";
                 sConn = new SqlConnection(cs);
                 sConn.Open();
@@ -129,7 +129,7 @@ namespace EvidencePrace
             if (sConn != null)
                 sConn.Close();
 
-            ConfigInfo _configInfo = ConfigInfo.GetInstatnce();
+            ConfigInfo _configInfo = ConfigInfo.GetInstance();
             string cs = "Data Source=" + _configInfo.Server + ";Initial Catalog=" + _configInfo.ConfigDatabase + ";User ID=" + _configInfo.User + ";Password=" + _configInfo.Password + ";";
             sConn = new SqlConnection(cs);
             sConn.Open();

@@ -30,7 +30,7 @@ namespace EvidencePrace.Tests
 			SqlConnection.ClearAllPools();
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, "employees.sql"), "INSERT INTO Zamestnanci VALUES (1, 'NOV', 'Jan Novák', '1001'), (2, 'DVO', 'Eva Dvořáková', '1002'), (3, 'SVO', 'Petr Svoboda', '1003')");
-			string port = ConfigInfo.GetInstatnce().Server.Split(',')[1];
+			string port = ConfigInfo.GetInstance().Server.Split(',')[1];
 			process = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}/stubs/sqlserver.py\" {1} \"{2}/ep.db\" \"{0}/src/schema.sql\" \"{2}/employees.sql\"", Root, port, dir))
 				{ UseShellExecute = false, RedirectStandardOutput = true });
 			process.StandardOutput.ReadLine();
