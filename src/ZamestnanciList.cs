@@ -32,14 +32,14 @@ namespace EvidencePrace
         #endregion
 
         #region [ Constructor/Destructor ]
-        public ZamestnanciList(System.Data.DataTable employers)
+        public ZamestnanciList(System.Data.DataTable employees)
 		{
 			InitializeComponent();
 			_scanner = Scanner.getScanner();
 			SqlHelper.Connect();
 			// The caller's table is kept, not copied, so every removal here also changes the
 			// caller's data.
-			_emp = employers;
+			_emp = employees;
 		}
 
 		/// <summary>
